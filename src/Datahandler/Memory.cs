@@ -5,7 +5,7 @@ using TorneTec.Hbc.Data;
 using torneTec.EIF.Datahandler.Application.Function;
 using torneTec.EIF.Datahandler.Palladion;
 using torneTec.EIF.Dataobject.Definitions.Memory;
-using Container=torneTec.EIF.Tools.Container;
+using torneTec.EIF.XmlImporter;
 
 using UInt32 = System.UInt32;
 using UInt64 = System.UInt64;

@@ -6,6 +6,7 @@ using System.Xml;
 using TorneTec.Hbc.Data;
 using torneTec.EIF.Action;
 using torneTec.EIF.Tools;
+using torneTec.EIF.XmlImporter;
 using torneTec.EIF.Dataobject.Definitions;
 using torneTec.EIF.Dataobject.Definitions.Memory;
 

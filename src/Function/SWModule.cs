@@ -6,7 +6,6 @@ using TorneTec.Hbc.Data;
 using torneTec.EIF.Dataobject.Definitions.Segment;
 using System.Linq;
 using torneTec.EIF.XmlImporter;
-using torneTec.EIF.Dataobject.Definitions.TopNodes;
 
 namespace torneTec.EIF.Datahandler.Application.Function
 {

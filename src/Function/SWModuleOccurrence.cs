@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Xml;
 using torneTec.EIF.Tools;
 using torneTec.EIF.XmlImporter;
+using Occurrence = torneTec.EIF.Dataobject.Definitions.SWModule.Occurrence;
 
 namespace torneTec.EIF.Datahandler.Application.Function
 {

@@ -5,6 +5,7 @@ using System.Xml;
 using TorneTec.Hbc.Data;
 using torneTec.EIF.Tools;
 using torneTec.EIF.Action;
+using torneTec.EIF.XmlImporter;
 using torneTec.EIF.Dataobject.Definitions;
 using torneTec.EIF.Datahandler.Palladion;
 using torneTec.EIF.Dataobject.Definitions.Symbol;
@@ -13,7 +14,7 @@ using torneTec.EIF.Datahandler.Application.Function;
 namespace torneTec.EIF.Datahandler.Application.Generator {
   // class Symbol
 
-  public class Symbol : Datahandler, ISymbol, iDatahandler {
+  public class Symbol : Palladion.Datahandler, ISymbol, iDatahandler {
 
     public Symbol(object baseObject)
       : base(baseObject) {

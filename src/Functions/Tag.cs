@@ -3,6 +3,7 @@ using System.Xml;
 using System.Collections.Generic;
 
 using TorneTec.Hbc.Data;
+using torneTec.EIF.XmlImporter;
 
 namespace torneTec.EIF.Datahandler.Application.Function {
 

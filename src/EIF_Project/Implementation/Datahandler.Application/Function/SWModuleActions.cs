@@ -4,8 +4,7 @@ using System.Xml;
 
 using TorneTec.Hbc.Data;
 
-using torneTec.EIF.Container;
-using torneTec.EIF.Xmlimporter;
+using torneTec.EIF.XmlImporter;
 using System;
 
 namespace torneTec.EIF.Datahandler.Application.Function

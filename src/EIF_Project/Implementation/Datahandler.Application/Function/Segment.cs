@@ -5,10 +5,8 @@ using TorneTec.Hbc.Data;
 
 using torneTec.EIF.Tools;
 
-using torneTec.EIF.Container;
 
 using torneTec.EIF.Dataobject.Definitions.Segment;
-using torneTec.EIF.Dataobject.Definitions.Datahandler;
 
 namespace torneTec.EIF.Datahandler.Application.Function
 {

@@ -10,11 +10,8 @@ using TorneTec.Hbc.Data.Helpers.Generator;
 
 using torneTec.EIF.Action;
 using torneTec.EIF.Tools;
-using torneTec.EIF.Container;
 using torneTec.EIF.Datahandler.Application.Function;
 using torneTec.EIF.Dataobject.Definitions.SWModule.Occurrence;
-using torneTec.EIF.Dataobject.Definitions.Datahandler;
-using torneTec.EIF.Dataobject.Definitions.Relations;
 
 namespace torneTec.EIF.Datahandler.Application.Generator
 {

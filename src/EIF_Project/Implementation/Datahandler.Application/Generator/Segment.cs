@@ -7,9 +7,8 @@ using System.Xml;
 using TorneTec.Hbc.Data;
 
 using torneTec.EIF.Tools;
-using torneTec.EIF.Xmlimporter;
+using torneTec.EIF.XmlImporter;
 using torneTec.EIF.Dataobject.Definitions.Segment;
-using torneTec.EIF.Container;
 using torneTec.EIF.Dataobject.Definitions;
 using torneTec.EIF.Datahandler.Application;
 

@@ -8,7 +8,6 @@ using TorneTec.Hbc.Data.Helpers.Generator;
 
 using torneTec.EIF.Action;
 using torneTec.EIF.Tools;
-using torneTec.EIF.Container;
 using torneTec.EIF.Datahandler.Application.Function;
 using torneTec.EIF.Dataobject.Definitions.Segment;
 

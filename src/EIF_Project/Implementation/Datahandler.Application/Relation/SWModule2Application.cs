@@ -8,11 +8,10 @@ using System.Collections.Generic;
 
 
 using TorneTec.Hbc.Data;
-using torneTec.EIF.Xmlimporter;
+using torneTec.EIF.XmlImporter;
 
 using torneTec.EIF.Action;
 using torneTec.EIF.Tools;
-using torneTec.EIF.Container;
 using torneTec.EIF.Dataobject.Definitions.SWModule;
 using torneTec.EIF.Datahandler.Application;
 

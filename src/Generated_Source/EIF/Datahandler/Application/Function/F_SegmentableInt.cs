@@ -2,15 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using TorneTec.Hbc.Data;
-using TorneTec.Hbc.Data.Container;
-using TorneTec.Hbc.Base;
 using torneTec.EIF.Datahandler.Palladion;
-using torneTec.EIF.Dataobject.Application.Memory;
 using torneTec.EIF.Datahandler.Application.Relation;
 using TorneTec.Hbc.Data.Helpers.Misc;
-using TorneTec.Hbc.Data.Visitor.Relation;
 using TorneTec.Hbc.Data.Helpers;
-using TorneTec.Hbc.Data.Iterator.Adapter;
 
 namespace torneTec.EIF.Datahandler.Application.Function
 {

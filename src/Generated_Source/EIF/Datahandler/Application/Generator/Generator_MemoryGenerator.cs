@@ -4,9 +4,7 @@ using System.Collections.Generic;
 using TorneTec.Hbc.Data;
 using TorneTec.Hbc.Data.Helpers;
 using TorneTec.Hbc.Data.Helpers.Generator;
-using TorneTec.Hbc.Data.Helpers.Get;
 using TorneTec.Hbc.Data.Helpers.Misc;
-using TorneTec.Hbc.Data.Iterator;
 using torneTec.EIF.Datahandler.Application.Function;
 using torneTec.EIF.Datahandler.Application.Relation;
 using torneTec.EIF.Tools;
@@ -16,7 +14,7 @@ namespace torneTec.EIF.Datahandler.Application.Generator
 {
   public class MemoryGenerator : GeneratorBase<IObjectBase>
   {
-    private Memory MemoryTool;
+    private Function.Memory MemoryTool;
 
     private Type[][] ArgumentSchemas = 
     {
@@ -31,7 +29,7 @@ namespace torneTec.EIF.Datahandler.Application.Generator
 
     private void InitAccessors(Container Handle, Container Flags)
     {
-      MemoryTool = new Memory(Handle, Flags);
+      MemoryTool = new Function.Memory(Handle, Flags);
     }
 
     public override IEnumerable<IObjectBase> GenerateMultiple1(int n, IList args)
