@@ -68,11 +68,11 @@ namespace torneTec.EIF.Datahandler.Application.Function
 			var rOccurrenceSegmentDestination =
 				Handle.Get<IRelationAccessor>("torneTec_EIF_Segment_Destination") ??
 				Handle.Get<IRelationAccessor>("torneTec_EIF_Segment") ??
-				Access.DataAspect.GetRelationAccessor("torneTec_EIF_Datahandle_Segment", Handle);
+				Access.DataAspect.GetRelationAccessor("torneTec_EIF_Datahandler_Segment", Handle);
 			var rOccurrenceSegmentSource =
 				Handle.Get<IRelationAccessor>("torneTec_EIF_Segment_Source") ??
 				Handle.Get<IRelationAccessor>("torneTec_EIF_Segment") ??
-				Access.DataAspect.GetRelationAccessor("torneTec_EIF_Datahandle_Segment", Handle);
+				Access.DataAspect.GetRelationAccessor("torneTec_EIF_Datahandler_Segment", Handle);
 
 			var rOccurrence = Access.DataAspect.GetRelationAccessor("torneTec_EIF_TopNodes", Handle, iObjectParent, rOccurrenceSegmentDestination);
 			var rOccurrenceSW = Access.DataAspect.GetRelationAccessor("torneTec_EIF_TopNodes", Handle, iObject, rOccurrenceSegmentSource);

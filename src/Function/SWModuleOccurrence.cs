@@ -82,7 +82,7 @@ namespace torneTec.EIF.Datahandler.Application.Function
 			IRelationAccessor rSWModuleOccurrence = Handle.Get<IRelationAccessor>("torneTec_EIF_SWModule_Occurrence") ?? 
 				Access.DataAspect.GetRelationAccessor("torneTec_EIF_SWModule_Occurrence");
 
-			IRelationAccessor rSymbol = Handle.Get<IRelationAccessor>("torneTec_EIF_Datahandle_Symbol"); 
+			IRelationAccessor rSymbol = Handle.Get<IRelationAccessor>("torneTec_EIF_Datahandler_Symbol"); 
 
 			IDataAccessor<UInt64> dAddress = Handle.Get<IDataAccessor<UInt64>>("Address") ?? 
 				Access.DataAspect.GetDataAccessor<UInt64>("Address");
@@ -90,7 +90,7 @@ namespace torneTec.EIF.Datahandler.Application.Function
 			//Generate object and its children
 			IObjectBase iObject = null;
 			IGenerator<IObjectBase> eg ;
-			if (Content["EntityGeneratorType"][0] == "torneTec_EIF_Datahandler_SWModule_Occurrence")
+			if (Content["EntityGenerator"][0] == "torneTec_EIF_Datahandler_SWModule_Occurrence")
 			{
 				Container handle = new Container("torneTec_EIF_Nameable", "Handle for initializing nameable object");
 				

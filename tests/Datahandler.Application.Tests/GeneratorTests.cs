@@ -1,5 +1,6 @@
 using System.Linq;
 using TorneTec.Hbc.Data;
+using Symbol = torneTec.EIF.Dataobject.Definitions.Symbol;
 using Xunit;
 
 namespace Datahandler.Application.Tests
@@ -16,6 +17,20 @@ namespace Datahandler.Application.Tests
 			Assert.Equal("A", Value<string>(board, "Value"));
 			IObjectBase cpu = Assert.Single(Relation("torneTec_EIF_Datahandler_Tag").Children(board));
 			Assert.Equal("Cpu", Value<string>(cpu, "Name"));
+		}
+
+		[Fact]
+		public void OccurrenceGeneratorPlacesOccurrenceAtItsSymbolWithChildrenBelow()
+		{
+			Generator("torneTec_EIF_Datahandler_Symbol").Generate("init", "0x200", "4", Symbol.Flags.Function);
+			handle.Add("torneTec_EIF_Datahandler_Symbol", typeof(IRelationAccessor), Relation("torneTec_EIF_Datahandler_Symbol"));
+			IGenerator<IObjectBase> occurrences = Generator("torneTec_EIF_Datahandler_SWModule_Occurrence");
+
+			IObjectBase occurrence = occurrences.Generate(Xml("<Occurrence><Name>init</Name><Type>F</Type><Flags>None</Flags>"
+				+ "<Children><Name>init</Name><Type>F</Type><Flags>None</Flags></Children></Occurrence>"));
+			Assert.Equal(0x200ul, Value<ulong>(occurrence, "Address"));
+			Assert.Equal(0x200ul, Value<ulong>(Assert.Single(Relation("torneTec_EIF_Datahandler_SWModule_Occurrence").Children(occurrence)), "Address"));
+			Assert.Null(occurrences.Generate(Xml("<Occurrence><Name>exit</Name><Type>F</Type><Flags>None</Flags></Occurrence>")));
 		}
 	}
 }

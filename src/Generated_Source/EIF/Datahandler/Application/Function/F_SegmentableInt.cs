@@ -140,7 +140,7 @@ namespace torneTec.EIF.Datahandler.Application.Function
         {
           ulong Overlap = (address2 + length2) - currAdd;
 
-          object1 = new MergeInfo(0, Overlap, currLen - Overlap);
+          object1 = new MergeInfo(length2, Overlap, currLen - Overlap);
           object2 = new MergeInfo(0, 0, length2);
 
 
@@ -155,6 +155,8 @@ namespace torneTec.EIF.Datahandler.Application.Function
 
           object1 = new MergeInfo(0, 0, currLen - Overlap);
           object2 = new MergeInfo(address2 - currAdd, 0, length2);
+
+          iDatLength.SetValue(iObject1, address2 + length2 - currAdd);
 
           return Result.Success;
         }

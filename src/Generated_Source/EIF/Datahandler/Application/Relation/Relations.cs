@@ -21,6 +21,7 @@ namespace torneTec.EIF.Datahandler.Application.Relation
   [RelationAccessorAttribute("torneTec_EIF_Datahandler_MemoryInverse")]
   [RelationAccessorAttribute("torneTec_EIF_Datahandler_Tag")]
   [RelationAccessorAttribute("torneTec_EIF_Datahandler_TagInverse")]
+  [RelationAccessorAttribute("torneTec_EIF_Datahandler_SWModule2Application")]
   public class Relations
   {
     [RelationAccessorProviderAttribute("torneTec_EIF_Datahandler_Application")]
@@ -123,6 +124,12 @@ namespace torneTec.EIF.Datahandler.Application.Relation
     public static IRelationAccessor SWModuleActionsRelation(IInitializationInfo initInfo, IList args)
     {
       return initInfo.Access.DataAspect.GetRelationAccessor1("torneTec_EIF_SWModule_Actions", args);
+    }
+
+    [RelationAccessorProviderAttribute("torneTec_EIF_Datahandler_SWModule2Application")]
+    public static IRelationAccessor SWModule2ApplicationRelation(IInitializationInfo initInfo, IList args)
+    {
+      return new SWModule2Application(args);
     }
   }
 }
