@@ -17,7 +17,15 @@ namespace Datahandler.Application.Tests
 
 		protected IGenerator<IObjectBase> Generator(string name)
 		{
-			return access.DataAspect.GetGenerator<IObjectBase>(name, new object[] { handle, new Container("Flags", "test flags") });
+			return access.DataAspect.GetGenerator<IObjectBase>(name, new object[] { handle, Flags() });
+		}
+
+		protected static Container Flags(params object[] values)
+		{
+			Container flags = new Container("Flags", "test flags");
+			foreach (object value in values)
+				flags.Add(value);
+			return flags;
 		}
 
 		protected IRelationAccessor Relation(string name)
