@@ -21,8 +21,6 @@ namespace TorneTec.Hbc.Data
 		{
 			if (value is IEnumerable<byte>)
 				return "[" + string.Join(" ", ((IEnumerable<byte>)value).Select(b => b.ToString("X2"))) + "]";
-			if (value is IEnumerable<IObjectBase>)
-				return "[" + string.Join(", ", ((IEnumerable<IObjectBase>)value).Select(o => "{" + o + "}")) + "]";
 			if (value is ulong || value is uint)
 				return "0x" + Convert.ToUInt64(value).ToString("X");
 			return Convert.ToString(value, CultureInfo.InvariantCulture);
@@ -63,8 +61,6 @@ namespace TorneTec.Hbc.Data
 				return value;
 			if (type == typeof(string))
 				return Convert.ToString(value, CultureInfo.InvariantCulture);
-			if (value is IEnumerable<byte>)
-				return ((IEnumerable<byte>)value).ToList();
 			string text = value as string;
 			ulong number = text == null ? Convert.ToUInt64(value)
 				: text.Trim().StartsWith("0x", StringComparison.OrdinalIgnoreCase) ? Convert.ToUInt64(text.Trim().Substring(2), 16)

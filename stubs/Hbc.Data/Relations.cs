@@ -51,13 +51,6 @@ namespace TorneTec.Hbc.Data
 			return Add(new[] { obj }, parent, follower);
 		}
 
-		public override IResult Remove(IEnumerable<IObjectBase> eN, IObjectBase parent)
-		{
-			foreach (IObjectBase obj in eN.ToList())
-				Remove(obj, parent);
-			return Result.Success;
-		}
-
 		public override IResult Remove(IObjectBase obj, IObjectBase parent)
 		{
 			IObjectBase current;
