@@ -102,13 +102,14 @@ namespace torneTec.EIF.Datahandler.Application.Function {
             var _hSegmentable = Handle.Clone();
             _hSegmentable.Add("torneTec_EIF_Segmentable", typeof(IRelationAccessor), iRelSegmentableSource);
             IRelationAccessor iRelSegment = Access.DataAspect.GetRelationAccessor("torneTec_EIF_Segmentable", _hSegmentable, (UInt64)MemAddress, new Container("Flags", "Flags"));
+            int iDatInsCount = iDatIns.Count;
             foreach (var iRelSegmentTopNode in iRelSegment.TopNodes) {
               IObjectBase iObjectMemory = iGenMemory.Generate(iRelSegmentTopNode, (UInt64)MemAddress, Content, false);
               if (iObjectMemory != null) {
                 iDatIns.Add(iObjectMemory);
               }
             }
-            if (iDatIns.Count == 0) {
+            if (iDatIns.Count == iDatInsCount) {
               IObjectBase iObjectMemory = iGenMemory.Generate((UInt64)MemAddress, Content, Flags);
               if (iObjectMemory != null) { iDatIns.Add(iObjectMemory); };
             }

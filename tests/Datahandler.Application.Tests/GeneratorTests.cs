@@ -101,12 +101,12 @@ namespace Datahandler.Application.Tests
 
 			IObjectBase flash = Generator("torneTec_EIF_Segment").Generate("FLASH", "0x8000", "0x100", SegmentFlags.Flash);
 			IRelationAccessor segments = Relation("torneTec_EIF_Datahandler_Segment");
-			XmlElement project = Xml("<P><Memory Flags='Erase, CrossEndian'><Address>0x9000</Address><Content>01</Content></Memory>"
-				+ "<Memory><Address>0x8000</Address><Content>0A 0B</Content></Memory><Memory><Address>0x8010</Address><Content>0A B</Content></Memory></P>");
+			XmlElement project = Xml("<P><Memory><Address>0x8000</Address><Content>0A 0B</Content></Memory>"
+				+ "<Memory Flags='Erase, CrossEndian'><Address>0x9000</Address><Content>01</Content></Memory><Memory><Address>0x8010</Address><Content>0A B</Content></Memory></P>");
 			List<IObjectBase> blocks = memory.GenerateMultiple(1, new object[] { segments, project.SelectNodes("Memory") }).ToList();
-			Assert.Equal(new[] { 0x9000ul, 0x8000ul }, blocks.Select(m => Value<ulong>(m, "Address")));
-			Assert.Equal(MemoryFlags.Erase | MemoryFlags.CrossEndian, Value<MemoryFlags>(blocks[0], "Flags"));
-			Assert.Same(blocks[1], Assert.Single(Relation("torneTec_EIF_Datahandler_Memory").Children(flash)));
+			Assert.Equal(new[] { 0x8000ul, 0x9000ul }, blocks.Select(m => Value<ulong>(m, "Address")));
+			Assert.Equal(MemoryFlags.Erase | MemoryFlags.CrossEndian, Value<MemoryFlags>(blocks[1], "Flags"));
+			Assert.Same(blocks[0], Assert.Single(Relation("torneTec_EIF_Datahandler_Memory").Children(flash)));
 			IObjectBase plain = memory.Generate(segments, Xml("<P><Memory><Address>0x9100</Address><Content>02</Content></Memory></P>").ChildNodes);
 			Assert.Equal(MemoryFlags.none, Value<MemoryFlags>(plain, "Flags"));
 		}
