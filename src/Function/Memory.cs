@@ -61,7 +61,7 @@ namespace torneTec.EIF.Datahandler.Application.Function {
             }
             SourceContent = SourceContent.Skip(midsize).ToList().Take(iUpper).ToList();
             var i2 = 0;
-            for (; ilower < Data.Count; ilower++) {
+            for (; ilower < Data.Count && i2 < SourceContent.Count; ilower++) {
               Data[ilower] = SourceContent[i2++];
             }
             for (var i = Data.Count; i < ilower; i++) {

@@ -95,9 +95,11 @@ namespace Datahandler.Application.Tests
 			block.Generate(0x100ul, new byte[] { 1, 2 }, MemoryFlags.none);
 			block.Generate(0x102ul, new byte[] { 3, 4 }, MemoryFlags.none);
 			block.Generate(0x200ul, new byte[] { 5 }, MemoryFlags.none);
+			block.Generate(0x300ul, new byte[] { 6, 7, 8 }, MemoryFlags.none);
+			block.Generate(0x301ul, new byte[] { 9 }, MemoryFlags.none);
 			IGenerator<IObjectBase> memory = Generator("torneTec_EIF_Datahandler_Memory");
 			List<IObjectBase> joined = memory.GenerateMultiple(1, new object[] { Relation("torneTec_EIF_Datahandler_Memory"), MemoryFlags.none }).ToList();
-			Assert.Equal(new[] { new byte[] { 1, 2, 3, 4 }, new byte[] { 5 } }, joined.Select(m => Value<IList<byte>>(m, "Content").ToArray()));
+			Assert.Equal(new[] { new byte[] { 1, 2, 3, 4 }, new byte[] { 5 }, new byte[] { 6, 9, 8 } }, joined.Select(m => Value<IList<byte>>(m, "Content").ToArray()));
 
 			IObjectBase flash = Generator("torneTec_EIF_Segment").Generate("FLASH", "0x8000", "0x100", SegmentFlags.Flash);
 			IRelationAccessor segments = Relation("torneTec_EIF_Datahandler_Segment");
