@@ -35,6 +35,9 @@ namespace Datahandler.Application.Tests
 			IResult[] fits = AddModule(destination, "0x1100", source);
 			Assert.True(fits[0].Valid);
 			Assert.False(fits[1].Valid);
+			IRelationAccessor modules = access.DataAspect.GetRelationAccessor("torneTec_EIF_Datahandler_SWModule2Application", handle, Flags());
+			Assert.True(modules.Remove(new IObjectBase[0], null).Valid);
+			Assert.False(modules.Remove(modules.TopNodes.ToList(), null).Valid);
 		}
 
 		[Fact]

@@ -106,7 +106,7 @@ namespace torneTec.EIF.Datahandler.Application.Relation
 					todo = Result.Error;
 			}
 
-			return Result.Error;
+			return todo;
 		}
 
 	}
