@@ -112,10 +112,10 @@ namespace torneTec.EIF.Datahandler.Application.Function
 			handle.Add("torneTec_EIF_Segmentable", typeof(IRelationAccessor), rOccurenceSW_Slave_Hole);
 			handle.Add("torneTec_EIF_Segmentable_Slave", typeof(IRelationAccessor), rOccurence_Slave_Hole);
 
-			var rOccurenceSequences00 = Access.DataAspect.GetRelationAccessor("torneTec_EIF_Segmentable", handle, new Func<UInt64, UInt64, List<IObjectBase>, IObjectBase>(GenerateSegment), "First,Second,TouchingSet", flags);
-			var checksequences00_Hole = rOccurenceSequences00.Children(iObject);
+			var rOccurenceHole = Access.DataAspect.GetRelationAccessor("torneTec_EIF_Segmentable", handle, new Func<UInt64, UInt64, List<IObjectBase>, IObjectBase>(GenerateSegment), "First,Second,TouchingSet", flags);
+			var checkOccurencesHole = rOccurenceHole.Children(iObject);
 
-			if (checksequences00_Hole.Any())
+			if (checkOccurencesHole.Any())
 			{
 				return new TorneTec.Hbc.Data.Helpers.Misc.Result(false, "SW Module conflicts with static segments");
 			}

@@ -47,10 +47,10 @@ namespace torneTec.EIF.Datahandler.Application.Function
 		{
 			List<IObjectBase> iObsResult = new List<IObjectBase>(n);
 
-			foreach (XmlNode Prm in XmlNodes)
+			foreach (XmlNode XmlNode in XmlNodes)
 			{
-				IEnumerable<IObjectBase> prms = Generate(handle, Prm, Flags);
-				iObsResult.AddRange(prms);
+				IEnumerable<IObjectBase> actions = Generate(handle, XmlNode, Flags);
+				iObsResult.AddRange(actions);
 			}
 
 			return iObsResult;
@@ -67,9 +67,9 @@ namespace torneTec.EIF.Datahandler.Application.Function
 
 			IList< IObjectBase > result = new List<IObjectBase>();
 
-			foreach (KeyValuePair<string, List<string>> prm in importData)
+			foreach (KeyValuePair<string, List<string>> action in importData)
 			{
-				IObjectBase newAction = iGenSWModule_Actions.Generate<IObjectBase>(prm.Key, prm.Value[0]);
+				IObjectBase newAction = iGenSWModule_Actions.Generate<IObjectBase>(action.Key, action.Value[0]);
 				if (null != newAction)
 					result.Add(newAction);
 			}

@@ -60,7 +60,7 @@ namespace torneTec.EIF.Datahandler.Application.Function
 
 			return iObjectList;
 		}
-		private static XMLImporter.XMLImportSchema[] torneTec_EIF_SWModule_OcccurrenceType = new XMLImporter.XMLImportSchema[]
+		private static XMLImporter.XMLImportSchema[] torneTec_EIF_SWModule_OccurrenceType = new XMLImporter.XMLImportSchema[]
 		{
 			new XMLImporter.XMLImportSchema("Name", XMLImporter.XMLNodeImportType.MANDATORY),
 			new XMLImporter.XMLImportSchema("EntityGenerator", XMLImporter.XMLNodeImportType.MANDATORY, "torneTec_EIF_Datahandler_SWModule_Occurrence"),
@@ -70,7 +70,7 @@ namespace torneTec.EIF.Datahandler.Application.Function
 		public static IObjectBase Generate(Container Handle, XmlNode XmlNode, Container Flags)
 		{
 			Dictionary<string, List<string>> Content 
-				= XMLImporter.GetXMLContent(XmlNode, torneTec_EIF_SWModule_OcccurrenceType);
+				= XMLImporter.GetXMLContent(XmlNode, torneTec_EIF_SWModule_OccurrenceType);
 
 			//For additional flags these are collected from xml  additional flags are defined as strings seperated by commata
 			Occurrence.Flags flags = (Occurrence.Flags)Enum.Parse(typeof(Occurrence.Flags), ArrayHandler.ArrayToString(Content["Flags"], ",", (s) => s));
@@ -94,14 +94,14 @@ namespace torneTec.EIF.Datahandler.Application.Function
 			{
 				Container handle = new Container("torneTec_EIF_Nameable", "Handle for initializing nameable object");
 				
-				Container flags0 = new Container("dSPAEC_EIF_Nameable", " Handle containing initialization flags for nameable obect");
+				Container nameableFlags = new Container("torneTec_EIF_Nameable", " Handle containing initialization flags for nameable obect");
 				
 				handle.Add(typeof(Access), Access);
 				handle.Add(typeof(IObjectBase), null);
 				handle.Add("torneTec_EIF_Nameable", typeof(IRelationAccessor), rSymbol);
 
 				IRelationAccessor r =
-					Access.DataAspect.GetRelationAccessor("torneTec_EIF_Nameable", handle, Content["Name"][0], flags0);
+					Access.DataAspect.GetRelationAccessor("torneTec_EIF_Nameable", handle, Content["Name"][0], nameableFlags);
 				List<IObjectBase> iObjectList = new List<IObjectBase>(r.TopNodes);
 
 				//if the symbol can not be found in the database return null
@@ -116,8 +116,8 @@ namespace torneTec.EIF.Datahandler.Application.Function
 				XmlNodeList Children = XmlNode.SelectNodes("Children");
 				if (0 < Children.Count)
 				{
-					IList<IObjectBase> iObjectList1 = Generate(Handle, Children.Count, Children, Flags);
-					rSWModuleOccurrence.Add(iObjectList1, iObject, null);
+					IList<IObjectBase> iObjectChildren = Generate(Handle, Children.Count, Children, Flags);
+					rSWModuleOccurrence.Add(iObjectChildren, iObject, null);
 				}
 			}
 			else

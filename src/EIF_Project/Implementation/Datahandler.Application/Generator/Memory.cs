@@ -98,23 +98,23 @@ namespace torneTec.EIF.Datahandler.Application.Generator
                     var bufferLength = (UInt64) data.Length;
                     if ((filter & flag) == filter && startAddress <= address)
                     {
-                        UInt64 base_ = address - startAddress; 
-                        if (length > bufferLength - base_)
+                        UInt64 offset = address - startAddress; 
+                        if (length > bufferLength - offset)
                         {
-                            length = (UInt32)(bufferLength - base_);
+                            length = (UInt32)(bufferLength - offset);
                         }
                         if ((op & Flags.CrossEndian) == Flags.CrossEndian)
                         {
                             for (int i = 0; i < (Int32) length; i++)
                             {
-                                content[(Int32) length - 1 - i] = data[i + (Int32) base_];
+                                content[(Int32) length - 1 - i] = data[i + (Int32) offset];
                             }
                         }
                         else
                         {
                             for (int i = 0; i < (Int32) length; i++)
                             {
-                                content[i] = data[i + (Int32) base_];
+                                content[i] = data[i + (Int32) offset];
                             }                            
                         }
 

@@ -22,9 +22,9 @@ namespace torneTec.EIF.Datahandler.Application.Generator
 		private Container Flags;
 
 		static Type[][] Usages = new Type[][] {
-			new Type[] { typeof(string), typeof(string), typeof(Container) },					// single occurrence
-			new Type[] { typeof(XmlNodeList) },													// occurrence from XmlNodeList
-			new Type[] { typeof(XmlElement) }													// occurrence from single XmlNode
+			new Type[] { typeof(string), typeof(string), typeof(Container) },					// single action
+			new Type[] { typeof(XmlNodeList) },													// actions from XmlNodeList
+			new Type[] { typeof(XmlElement) }													// actions from single XmlNode
 		};
 
 

@@ -37,8 +37,8 @@ namespace torneTec.EIF.Datahandler.Application.Generator
 			Handle = ((Container)args[0]).Clone();
 			Flags = ((Container)args[1]).Clone();
 
-			Access Command = Handle.Get<Access>();
-			IDataAccessor<UInt64> DatAddress = Command.DataAspect.GetDataAccessor<UInt64>("Address");
+			Access Access = Handle.Get<Access>();
+			IDataAccessor<UInt64> DatAddress = Access.DataAspect.GetDataAccessor<UInt64>("Address");
 
 			IRelationAccessor iRelSymbol = Handle.Get<IRelationAccessor>("torneTec_EIF_Datahandler_Symbol");
 			if ( null != iRelSymbol )

@@ -50,8 +50,8 @@ namespace torneTec.EIF.Datahandler.Application.Generator {
       return Add(XMLContent["Name"][0],XMLContent["Address"][0],XMLContent["Length"][0], flags.Clone().Add(_Flags));
 
     }
-    public Container Add(string name,string value, string length , Container flags ) {
-      var iDatIn = iGen.Generate(name, value, length ?? "", flags.Get<Flags>());
+    public Container Add(string name,string address, string length , Container flags ) {
+      var iDatIn = iGen.Generate(name, address, length ?? "", flags.Get<Flags>());
       return Add(iDatIn != null, iDatIn, flags);
     }
     static XMLImporter.XMLImportSchema[] torneTec_EIF_SymbolType = new XMLImporter.XMLImportSchema[] {
