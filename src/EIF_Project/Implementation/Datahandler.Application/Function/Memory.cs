@@ -34,7 +34,6 @@ namespace torneTec.EIF.Datahandler.Application.Function {
       iGenMemory = Access.DataAspect.GetGenerator<IObjectBase>("torneTec_EIF_Memory");
     }
     public IEnumerable<IObjectBase> Generate(int n, IRelationAccessor iRelSegmentableSource, Flags Flags) {
-      var iDats = new List<IObjectBase> { null };
       var iDatIns = new List<IObjectBase>();
 
       var iRelMemorySegmentable = Access.DataAspect.GetRelationAccessor("torneTec_EIF_Segmentable", Handle, iRelSegmentableSource, iRelSegmentableSource,
@@ -59,7 +58,7 @@ namespace torneTec.EIF.Datahandler.Application.Function {
             } else {
               iUpper = (int)(AddressEndNew - SourceAddress + 1) - midsize;
             }
-            SourceContent = SourceContent.Skip(midsize).ToList().Take(iUpper).ToList();
+            SourceContent = SourceContent.Skip(midsize).Take(iUpper).ToList();
             var i2 = 0;
             for (; ilower < Data.Count && i2 < SourceContent.Count; ilower++) {
               Data[ilower] = SourceContent[i2++];
@@ -85,7 +84,6 @@ namespace torneTec.EIF.Datahandler.Application.Function {
       };
 
     public IEnumerable<IObjectBase> Generate(int n, IRelationAccessor iRelSegmentableSource, XmlNodeList XmlNodes) {
-      var iDats = new List<IObjectBase>() { null };
       var iDatIns = new List<IObjectBase>();
 
       foreach (XmlNode XmlNode in XmlNodes) {
@@ -111,21 +109,21 @@ namespace torneTec.EIF.Datahandler.Application.Function {
             }
             if (iDatIns.Count == iDatInsCount) {
               IObjectBase iObjectMemory = iGenMemory.Generate((UInt64)MemAddress, Content, Flags);
-              if (iObjectMemory != null) { iDatIns.Add(iObjectMemory); };
+              if (iObjectMemory != null) { iDatIns.Add(iObjectMemory); }
             }
           }
         }
       }
-      var iDats1 = new List<IObjectBase>(iDatIns);
+      var iDats = new List<IObjectBase>(iDatIns);
       for (int i = 1; i < n; i++) {
         foreach (var iDat in iDatIns) {
           IObjectBase iDatTemp = iGenMemory.Generate(iDat); // re-generation
           if (iDatTemp != null) {
-            iDats1.Add(iDatTemp);
+            iDats.Add(iDatTemp);
           }
         }
       }
-      return iDats1;
+      return iDats;
     }
   }
 }

@@ -86,7 +86,7 @@ namespace torneTec.EIF.Datahandler.Application.Function
       ulong currEnd = iDatAddressEnd.GetValue(iObject1);
 
       // Check for connecting Segments
-      if (IsConnecting(iObject1, address2, length2) == true)
+      if (IsConnecting(iObject1, address2, length2))
       {
         // Merge connecting Segments
         if (currAdd <= address2)

@@ -61,7 +61,6 @@ namespace torneTec.EIF.Datahandler.Application.Generator {
     }
     public override IEnumerable<IObjectBase> GenerateMultiple1(int n, IList args) {
 
-      var iDatas = new List<IObjectBase>();
       int index = torneTec.EIF.Tools.ArgumentParser.CheckArgumentSchema(args, Usages);
 
       switch (index) {
@@ -70,7 +69,7 @@ namespace torneTec.EIF.Datahandler.Application.Generator {
         case 1:
           return torneTec.EIF.Datahandler.Application.Function.Tag.Generate(Handle, n, (System.Xml.XmlNodeList)args[0], Flags);
         case 2:
-          return new List<IObjectBase> { torneTec.EIF.Datahandler.Application.Function.Tag.Generate(Handle, (System.Xml.XmlNode)(System.Xml.XmlElement)args[0], Flags) };
+          return new List<IObjectBase> { torneTec.EIF.Datahandler.Application.Function.Tag.Generate(Handle, (System.Xml.XmlElement)args[0], Flags) };
         default:
           return (Handle.Get<IGenerator<IObjectBase>>("torneTec_EIF_Tag") ?? Handle.Get<Access>().DataAspect.GetGenerator<IObjectBase>("torneTec_EIF_Tag")).GenerateMultiple(n, args);
       }

@@ -7,12 +7,6 @@ using torneTec.EIF.Datahandler.Palladion;
 using torneTec.EIF.Dataobject.Definitions.Memory;
 using torneTec.EIF.XmlImporter;
 
-using UInt32 = System.UInt32;
-using UInt64 = System.UInt64;
-using Int32  = System.Int32;
-using UInt16 = System.UInt16;
-using Byte   = System.Byte;
-
 namespace torneTec.EIF.Datahandler.Application.Generator
 {
     class Memory : Palladion.Datahandler, IMemory

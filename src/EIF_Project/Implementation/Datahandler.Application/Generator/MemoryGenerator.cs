@@ -49,5 +49,5 @@ namespace torneTec.EIF.Datahandler.Application.Generator
     {
       return "torneTec_EIF_Datahandler_Memory";
     }
-  };
+  }
 }

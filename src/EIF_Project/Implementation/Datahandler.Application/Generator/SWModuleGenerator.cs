@@ -16,14 +16,13 @@ namespace torneTec.EIF.Datahandler.Application.Generator {
     }
     public override IEnumerable<IObjectBase> GenerateMultiple1(int n, IList args) {
 
-      var iDatBundles = new List<IObjectBase>();
       int index = torneTec.EIF.Tools.ArgumentParser.CheckArgumentSchema(args, Usages);
 
       switch (index) {
         case 0:
           return torneTec.EIF.Datahandler.Application.Function.SWModule.Generate(Handle, n, (XmlNodeList)args[0], (string)args[1], Flags);
         case 1:
-          return new List<IObjectBase> { torneTec.EIF.Datahandler.Application.Function.SWModule.Generate(Handle, (XmlNode)(XmlElement)args[0], (string)args[1], Flags) };
+          return new List<IObjectBase> { torneTec.EIF.Datahandler.Application.Function.SWModule.Generate(Handle, (XmlElement)args[0], (string)args[1], Flags) };
         default:
           return (Handle.Get<IGenerator<IObjectBase>>("torneTec_EIF_SWModule") ?? Handle.Get<Access>().DataAspect.GetGenerator<IObjectBase>("torneTec_EIF_SWModule")).GenerateMultiple(n, args);
       }

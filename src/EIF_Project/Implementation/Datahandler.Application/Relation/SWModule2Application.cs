@@ -85,7 +85,7 @@ namespace torneTec.EIF.Datahandler.Application.Relation
 
 		public override IResult Add(IEnumerable<IObjectBase> eN, IObjectBase parent, IObjectBase follower)
 		{
-			IResult result = (this as RelationAccessorBase).CanAdd(eN, parent, follower);
+			IResult result = CanAdd(eN, parent, follower);
 			if (Result.Success != result)
 				return result;
 
